@@ -15,7 +15,7 @@ public static class Program
 		menu.gameObject.AddComponent<MenuInverter>().inverted = new Texture { name = "inverted" };
 		new GameObject("HighScore", menu.gameObject).AddComponent<GUIText>();
 		player = new GameObject("Player") { tag = "Player" }.transform;
-		player.position = new Vector3(0, 2, 0);
+		player.position = new(0, 2, 0);
 		player.gameObject.AddComponent<Collider>();
 		player.gameObject.AddComponent<Player>().enabled = false;
 		var section = new GameObject("Section").AddComponent<CorrSection>();
@@ -24,9 +24,9 @@ public static class Program
 		for (int i = 0; i < 3; i++)
 		{
 			Renderer floor = section.floors[i] = new GameObject("Floor", section.gameObject).AddComponent<Renderer>();
-			floor.transform.position = new Vector3(i * 2 - 2, 0, 0);
+			floor.transform.position = new(i * 2 - 2, 0, 0);
 			Collider hazard = section.floorTrigs[i] = new GameObject("Hazard", floor.gameObject).AddComponent<Collider>();
-			hazard.size = new Vector3(2, 5, 5);
+			hazard.size = new(2, 5, 5);
 			hazard.isTrigger = true;
 			hazard.enabled = false;
 			new GameObject("Marker", hazard.gameObject).AddComponent<Renderer>().enabled = false;

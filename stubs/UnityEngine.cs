@@ -80,10 +80,9 @@ public class Component : Object
 {
 	public GameObject gameObject;
 	public Transform transform => gameObject.transform;
-	public Renderer renderer => GetComponent<Renderer>();
-	public GUITexture guiTexture => GetComponent<GUITexture>();
-	public GUIText guiText => GetComponent<GUIText>();
-	public T GetComponent<T>() => gameObject.GetComponent<T>();
+	public Renderer renderer => gameObject.GetComponent<Renderer>();
+	public GUITexture guiTexture => gameObject.GetComponent<GUITexture>();
+	public GUIText guiText => gameObject.GetComponent<GUIText>();
 	public T[] GetComponentsInChildren<T>() => gameObject.tree().SelectMany(g => g.parts.OfType<T>()).ToArray();
 }
 
@@ -125,7 +124,7 @@ public class Renderer : Behaviour
 
 public class Collider : Behaviour
 {
-	public Vector3 size = new Vector3(1, 1, 1);
+	public Vector3 size = new(1, 1, 1);
 	public bool isTrigger;
 }
 
@@ -155,10 +154,10 @@ public enum Color { black, white }
 
 public record struct Vector3(float x, float y, float z)
 {
-	public static Vector3 zero, up = new Vector3(0, 1, 0), right = new Vector3(1, 0, 0), forward = new Vector3(0, 0, 1), back = forward * -1;
-	public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+	public static Vector3 zero, up = new(0, 1, 0), right = new(1, 0, 0), forward = new(0, 0, 1), back = forward * -1;
+	public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
 	public static Vector3 operator -(Vector3 a, Vector3 b) => a + b * -1;
-	public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
+	public static Vector3 operator *(Vector3 a, float d) => new(a.x * d, a.y * d, a.z * d);
 }
 
 public static class Mathf
@@ -207,10 +206,7 @@ public static class PlayerPrefs
 
 public static class Engine
 {
-	internal record Routine(MonoBehaviour owner, IEnumerator body, string name)
-	{
-		public float due;
-	}
+	internal record Routine(MonoBehaviour owner, IEnumerator body, string name, float due = 0);
 
 	internal static List<GameObject> scene = new();
 	internal static List<Routine> routines = new();
@@ -238,8 +234,7 @@ public static class Engine
 		routines.Remove(r);
 		if (r.body.MoveNext())
 		{
-			r.due = Time.time + ((WaitForSeconds)r.body.Current).seconds;
-			routines.Add(r);
+			routines.Add(r with { due = Time.time + ((WaitForSeconds)r.body.Current).seconds });
 		}
 	}
 

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Program;
 
-// Each test plays the example's scene from the menu; Spawner's state outlives a scene.
+// Spawner's state outlives a scene, so each test ends at the menu.
 public class GameTests : System.IDisposable
 {
 	public GameTests() => build();
