@@ -23,9 +23,9 @@ public static class Program
 		section.floorTrigs = new Collider[3];
 		for (int i = 0; i < 3; i++)
 		{
-			Renderer floor = section.floors[i] = new GameObject("Floor", section.gameObject).AddComponent<Renderer>();
+			var floor = section.floors[i] = new GameObject("Floor", section.gameObject).AddComponent<Renderer>();
 			floor.transform.position = new(i * 2 - 2, 0, 0);
-			Collider hazard = section.floorTrigs[i] = new GameObject("Hazard", floor.gameObject).AddComponent<Collider>();
+			var hazard = section.floorTrigs[i] = new GameObject("Hazard", floor.gameObject).AddComponent<Collider>();
 			hazard.size = new(2, 5, 5);
 			hazard.isTrigger = true;
 			hazard.enabled = false;
@@ -58,7 +58,7 @@ public static class Program
 		}
 		var lanes = Object.FindObjectsOfType<CorrSection>().Where(s => s.transform.position.z > 0).OrderBy(s => s.transform.position.z)
 			.Take(5).Select(s => System.Array.FindIndex(s.floorTrigs, c => c.enabled) + 1);
-		Transform cube = Object.FindObjectsOfType<FlyingCubeOfDeath>().Select(c => c.transform).Where(c => c.position.z < 0 && c.position.x < 3).MaxBy(c => c.position.z);
+		var cube = Object.FindObjectsOfType<FlyingCubeOfDeath>().Select(c => c.transform).Where(c => c.position.z < 0 && c.position.x < 3).MaxBy(c => c.position.z);
 		return $"time {Time.time:0.00} speed {Spawner.Speed} x {player.position.x:0.0} heading {player.eulerAngles.y % 360}"
 			+ $" menu {(menu.gameObject.active ? menu.texture.name : "off")} \"{menu.transform.Find("HighScore").guiText.text}\" hazards {string.Join(",", lanes)}"
 			+ $" cube {(cube == null ? "none" : $"{cube.position.z:0.0} {cube.renderer.material.color}")}";

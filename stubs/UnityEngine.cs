@@ -54,11 +54,8 @@ public class GameObject : Object
 	{
 		this.name = name;
 		transform = AddComponent<Transform>();
-		if (parent != null)
-		{
-			transform.parent = parent.transform;
-			parent.children.Add(this);
-		}
+		transform.parent = parent?.transform;
+		parent?.children.Add(this);
 	}
 
 	internal IEnumerable<GameObject> tree() => children.SelectMany(c => c.tree()).Prepend(this);
@@ -169,7 +166,6 @@ public static class Mathf
 public static class Random
 {
 	static System.Random generator = new();
-	// 0 to 1, both included.
 	public static float value => generator.Next(16777217) / 16777216f;
 	public static float Range(float min, float max) => min + value * (max - min);
 	public static int Range(int min, int max) => generator.Next(min, max);
@@ -211,7 +207,6 @@ public static class Engine
 	internal static List<GameObject> scene = new();
 	internal static List<Routine> routines = new();
 	static HashSet<(Collider, Collider)> touching = new();
-	static int frames;
 
 	public static void load(params GameObject[] roots)
 	{
@@ -221,14 +216,13 @@ public static class Engine
 
 	internal static void add(params GameObject[] roots)
 	{
-		List<GameObject> loaded = roots.SelectMany(g => g.tree()).ToList();
+		var loaded = roots.SelectMany(g => g.tree()).ToList();
 		scene.AddRange(loaded);
 		loaded.Where(g => g.active).SelectMany(g => g.parts.OfType<MonoBehaviour>()).ToList().ForEach(b => call(b, "Awake"));
 	}
 
 	internal static object call(MonoBehaviour b, string method) => b.GetType().GetMethod(method, Object.members)?.Invoke(b, null);
 
-	// Runs a coroutine to its next WaitForSeconds.
 	internal static void step(Routine r)
 	{
 		routines.Remove(r);
@@ -262,7 +256,7 @@ public static class Engine
 
 	public static void frame()
 	{
-		Time.time = ++frames * Time.deltaTime;
+		Time.time += Time.deltaTime;
 		send(scene, "Update");
 		routines.RemoveAll(r => !scene.Contains(r.owner.gameObject));
 		foreach (Routine r in routines.ToList())
@@ -273,8 +267,8 @@ public static class Engine
 			}
 		}
 		send(scene, "LateUpdate");
-		List<Collider> on = Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToList();
-		HashSet<(Collider, Collider)> now = on.SelectMany(a => on.Where(b => !a.isTrigger && b.isTrigger && overlap(a, b)).Select(b => (a, b))).ToHashSet();
+		var on = Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToList();
+		var now = on.SelectMany(a => on.Where(b => !a.isTrigger && b.isTrigger && overlap(a, b)).Select(b => (a, b))).ToHashSet();
 		foreach ((Collider a, Collider b) in now.Except(touching))
 		{
 			send(new[] { a.gameObject }, "OnTriggerEnter");

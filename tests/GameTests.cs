@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -13,7 +12,7 @@ public class GameTests : System.IDisposable
 
 	static T player<T>() => GameObject.FindWithTag("Player").GetComponent<T>();
 
-	static IEnumerable<string> frames(int count) => Enumerable.Range(0, count).Select(i => run("wait 0.02"));
+	static string[] frames(int count) => Enumerable.Range(0, count).Select(i => run("wait 0.02")).ToArray();
 
 	[Fact]
 	public void TheButtonStartsARun()
@@ -27,7 +26,7 @@ public class GameTests : System.IDisposable
 	public void SectionsComeTowardThePlayerWithOneHazardEach()
 	{
 		run("click 400 320");
-		CorrSection section = Object.FindObjectsOfType<CorrSection>().Single(s => s.transform.position.z == 100);
+		var section = Object.FindObjectsOfType<CorrSection>().Single(s => s.transform.position.z == 100);
 		run("wait 1");
 		Assert.Equal(90, section.transform.position.z, 0.01);
 		section.SetObstacle(1);
@@ -61,7 +60,7 @@ public class GameTests : System.IDisposable
 	{
 		run("click 400 320");
 		player<Collider>().enabled = false;
-		string[][] lines = frames(1500).SkipWhile(l => l.EndsWith("none")).Take(25).Select(l => l.Split(' ')).ToArray();
+		var lines = frames(1500).SkipWhile(l => l.EndsWith("none")).Take(25).Select(l => l.Split(' ')).ToArray();
 		Assert.Equal(float.Parse(lines[10][3]) * 0.2, float.Parse(lines[10][^2]) - float.Parse(lines[0][^2]), 0.3);
 		Assert.Contains(lines, l => l[^1] == "white");
 		Assert.Contains(lines, l => l[^1] == "black");
