@@ -99,9 +99,11 @@ public class Spawner : MonoBehaviour
 		while (true)
 		{
 			yield return new WaitForSeconds(10);
-			// This writes the field directly, so the property setter does not bank distance here;
-			// it is banked later at the old speed.
-			speed++;
+			// Through the property, so the distance run at the old speed is banked; none after a hit.
+			if (speed != 0)
+			{
+				Speed++;
+			}
 		}
 	}
 

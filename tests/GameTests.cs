@@ -47,12 +47,20 @@ public class GameTests : System.IDisposable
 	}
 
 	[Fact]
-	public void TheSpeedRisesAfterTenSeconds()
+	public void TheSpeedRisesUntilAHitAndEachStretchCountsAtItsOwnSpeed()
 	{
+		PlayerPrefs.SetFloat("HighScore", 0);
 		run("click 400 320");
+		float begun = Time.time;
 		player<Collider>().enabled = false;
 		Assert.Contains("speed 10 ", run("wait 9.9"));
 		Assert.Contains("speed 11 ", run("wait 0.2"));
+		player<Collider>().enabled = true;
+		string[] lines = frames(3000);
+		float ran = float.Parse(lines.First(l => l.Contains("speed 0 ")).Split(' ')[1]) - begun;
+		// Each rise adds one for the rest of the run.
+		Assert.Equal(10 * ran + Enumerable.Range(1, (int)(ran / 10)).Sum(k => ran - 10 * k), PlayerPrefs.GetFloat("HighScore", 0), 0.5);
+		Assert.Contains("speed 0 ", lines[^1]);
 	}
 
 	[Fact]
