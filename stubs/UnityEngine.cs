@@ -207,6 +207,7 @@ public static class Engine
 	internal static List<GameObject> scene = new();
 	internal static List<Routine> routines = new();
 	static HashSet<(Collider, Collider)> touching = new();
+	static int frames;
 
 	public static void load(params GameObject[] roots)
 	{
@@ -256,7 +257,7 @@ public static class Engine
 
 	public static void frame()
 	{
-		Time.time += Time.deltaTime;
+		Time.time = ++frames * Time.deltaTime;
 		send(scene, "Update");
 		routines.RemoveAll(r => !scene.Contains(r.owner.gameObject));
 		foreach (Routine r in routines.ToList())
