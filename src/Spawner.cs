@@ -78,9 +78,9 @@ public class Spawner : MonoBehaviour
         }
         sections.Clear();
 
-        foreach (FlyingCubeOfDeath cs in cubes)
+        foreach (FlyingCubeOfDeath cube in cubes)
         {
-            Destroy(cs.gameObject);
+            Destroy(cube.gameObject);
         }
         cubes.Clear();
 
